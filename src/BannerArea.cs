@@ -1,0 +1,39 @@
+using HyperCasual;
+using HyperCasual.Store.Purchase;
+using UnityEngine;
+
+public class BannerArea : Salieri.ImageParts
+{
+    void Start()
+    {
+        var rt = transform as RectTransform;
+        rt.sizeDelta = new Vector2(rt.sizeDelta.x, CalcBannerHeight());
+
+        // Runs after sizing, so a player who owns no-ads gets a sized area that is then hidden.
+        if (PurchaseManager.Instance.HasProduct("trafficrun-noads"))
+        {
+            this.Hide();
+        }
+    }
+
+    float CalcBannerHeight()
+    {
+        float height = 145f;
+        // rate is density relative to 160 dpi. If Screen.dpi is below 80 or reports 0, rate rounds
+        // to 0 and the banner height becomes 0.
+        int rate = Mathf.RoundToInt((float)Screen.dpi / 160f);
+        if (Screen.height <= 400 * rate)
+        {
+            height = 32 * rate;
+        }
+        else if (Screen.height <= 720 * rate)
+        {
+            height = 50 * rate;
+        }
+        else
+        {
+            height = 90 * rate;
+        }
+        return height;
+    }
+}
