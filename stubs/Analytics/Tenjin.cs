@@ -1,0 +1,27 @@
+// Stand-in for the Tenjin SDK's connection: it keeps each event it receives, with its value or
+// null, in a list that can be read and prints one line per event. Nothing is sent anywhere.
+using System;
+using System.Collections.Generic;
+
+public class BaseTenjin
+{
+    public BaseTenjin(string apiKey)
+    {
+        ApiKey = apiKey;
+    }
+
+    public string ApiKey { get; private set; }
+
+    public readonly List<KeyValuePair<string, string>> Received = new List<KeyValuePair<string, string>>();
+
+    public void SendEvent(string eventName)
+    {
+        SendEvent(eventName, null);
+    }
+
+    public void SendEvent(string eventName, string eventValue)
+    {
+        Received.Add(new KeyValuePair<string, string>(eventName, eventValue));
+        Console.WriteLine("Tenjin: " + eventName + (eventValue == null ? "" : " " + eventValue));
+    }
+}
