@@ -41,6 +41,14 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Sets a serialized field, as the engine does when it loads a scene or an asset.
+        /// </summary>
+        public static void Set(object target, string field, object value)
+        {
+            Serialization.SerializedFields(target.GetType()).First(f => f.Name == field).SetValue(target, value);
+        }
+
+        /// <summary>
         /// Destroys every object of the scene, as loading an empty scene does.
         /// </summary>
         public static void UnloadScene()

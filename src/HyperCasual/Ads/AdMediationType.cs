@@ -1,0 +1,9 @@
+namespace HyperCasual.Ads
+{
+    public enum AdMediationType
+    {
+        MopubWaterfall,
+        MopubWaterfall2,
+        ApplovinMax,
+    }
+}
