@@ -2,7 +2,7 @@ using HyperCasual;
 using HyperCasual.Store.Purchase;
 using UnityEngine;
 
-public class BannerArea : Salieri.ImageParts
+public class BannerArea : Dralavel.ImageParts
 {
     void Start()
     {

@@ -156,7 +156,7 @@ public class ShowRoom : Dralavel.MapObject {
             // rate runs from 0 to 1 over duration, and the speed eases from 20 to 3000 deg/s along
             // the curve. For example, a curve value of 0.5 gives 1510 deg/s.
             rate = Mathf.Clamp01(timer / duration);
-            float animeRate = rotationCurve.Evaluate(rate);
+            float animeRate = newColorCurve.Evaluate(rate);
             trans.Rotate(upVec * Time.deltaTime * Mathf.Lerp(startSpeed, endSpeed, animeRate));
             yield return null;
         }

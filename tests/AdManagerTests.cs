@@ -18,9 +18,6 @@ namespace Tests
         public AdManagerTests()
         {
             Scene.Reset();
-            MoPubManager.Reset();
-            AppStore.RemoveReceipts();
-            Object.Destroy(AdManager.Instance);
             this.ads = AdManager.Instance;
             this.dialog = new GameObject("ConsentDialog");
             this.dialog.SetActive(false);

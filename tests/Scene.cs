@@ -14,6 +14,9 @@ namespace Tests
         public static void Reset()
         {
             Host.UnloadScene();
+            MoPubManager.Reset();
+            UnityEngine.Purchasing.AppStore.RemoveReceipts();
+            Object.Destroy(HyperCasual.Ads.AdManager.Instance);
             PlayerPrefs.DeleteAll();
             Application.platform = RuntimePlatform.Android;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;

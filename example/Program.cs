@@ -1,0 +1,1 @@
+namespace Example { static class Program { static void Main() { } } }

@@ -1,0 +1,2 @@
+public class GameManager : Dralavel.SingletonMonoBehaviour<GameManager> {
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ThisGameManager : GameManager {
+    [SerializeField]
+    private GameObject player;
+
+    public GameObject Player {
+        get {
+            return player;
+        }
+    }
+}
