@@ -14,6 +14,7 @@ namespace Example
     public class SkinScene
     {
         public static readonly string[] Colors = { "Red", "Blue", "Green" };
+        public const float PageWidth = 1080f;
 
         public SkinList SkinList;
         public ScrollSnap ScrollSnap;
@@ -116,7 +117,7 @@ namespace Example
             var screen = Node("SkinScreen", this.root).transform;
             this.Pages = Node("Pages", screen).transform;
             var pages = Add<Spawner>(this.Pages.gameObject, "prefab", page);
-            this.ScrollSnap = Add<ScrollSnap>(Node("ScrollSnap", screen));
+            this.ScrollSnap = Add<ScrollSnap>(Node("ScrollSnap", screen), "pageWidth", PageWidth);
             var showRoom = Node("ShowRoom", screen);
             this.Model = Node("Model", showRoom.transform).transform;
             this.ShowRoomGuard = Add<ImageParts>(Node("GuardWindow", screen, false));
