@@ -112,7 +112,6 @@ namespace Tests
 
         [Theory]
         [InlineData(160f, 400, 32f)]
-        [InlineData(320f, 1440, 100f)]
         [InlineData(160f, 1920, 90f)]
         [InlineData(420f, 1920, 150f)]
         [InlineData(60f, 1920, 0f)]

@@ -9,18 +9,7 @@ namespace HyperCasual
     {
         static readonly EventKey<string> GetSkinKey = new EventKey<string>("get_skin", "skin_id");
 
-        static InGameItemLogger instance;
-        public static InGameItemLogger Instance
-        {
-            get
-            {
-                if (instance == null)
-                {
-                    instance = new InGameItemLogger();
-                }
-                return instance;
-            }
-        }
+        public static InGameItemLogger Instance { get; } = new InGameItemLogger();
 
         public void GetSkin(string skinKey)
         {

@@ -5,12 +5,12 @@ using System.Collections.Generic;
 
 public class BaseTenjin
 {
+    /// <summary>
+    /// The key names the app to the service; the stand-in sends nothing, so it only takes it.
+    /// </summary>
     public BaseTenjin(string apiKey)
     {
-        ApiKey = apiKey;
     }
-
-    public string ApiKey { get; private set; }
 
     public readonly List<KeyValuePair<string, string>> Received = new List<KeyValuePair<string, string>>();
 

@@ -91,48 +91,22 @@ public class MoPubAndroid : MoPubBase
 
     public static void RequestInterstitialAd(string adUnitId, string keywords = "", string userDataKeywords = "")
     {
-        string error = MoPubManager.RequestError(adUnitId);
-        if (error != null)
-        {
-            MoPubManager.OnInterstitialFailedEvent?.Invoke(adUnitId, error);
-            return;
-        }
-        MoPubManager.loadedUnits.Add(adUnitId);
-        MoPubManager.OnInterstitialLoadedEvent?.Invoke(adUnitId);
+        MoPubManager.Request(adUnitId, MoPubManager.OnInterstitialLoadedEvent, MoPubManager.OnInterstitialFailedEvent);
     }
 
     public static void ShowInterstitialAd(string adUnitId)
     {
-        if (!MoPubManager.loadedUnits.Remove(adUnitId))
-        {
-            MoPubManager.OnInterstitialFailedEvent?.Invoke(adUnitId, "not loaded");
-            return;
-        }
-        MoPubManager.PutOnScreen(adUnitId, false);
-        MoPubManager.OnInterstitialShownEvent?.Invoke(adUnitId);
+        MoPubManager.Show(adUnitId, false, MoPubManager.OnInterstitialShownEvent, MoPubManager.OnInterstitialFailedEvent);
     }
 
     public static void RequestRewardedVideo(string adUnitId)
     {
-        string error = MoPubManager.RequestError(adUnitId);
-        if (error != null)
-        {
-            MoPubManager.OnRewardedVideoFailedEvent?.Invoke(adUnitId, error);
-            return;
-        }
-        MoPubManager.loadedUnits.Add(adUnitId);
-        MoPubManager.OnRewardedVideoLoadedEvent?.Invoke(adUnitId);
+        MoPubManager.Request(adUnitId, MoPubManager.OnRewardedVideoLoadedEvent, MoPubManager.OnRewardedVideoFailedEvent);
     }
 
     public static void ShowRewardedVideo(string adUnitId)
     {
-        if (!MoPubManager.loadedUnits.Remove(adUnitId))
-        {
-            MoPubManager.OnRewardedVideoFailedToPlayEvent?.Invoke(adUnitId, "not loaded");
-            return;
-        }
-        MoPubManager.PutOnScreen(adUnitId, true);
-        MoPubManager.OnRewardedVideoShownEvent?.Invoke(adUnitId);
+        MoPubManager.Show(adUnitId, true, MoPubManager.OnRewardedVideoShownEvent, MoPubManager.OnRewardedVideoFailedToPlayEvent);
     }
 }
 
@@ -147,7 +121,7 @@ public class MoPubManager : MonoBehaviour
     public static bool ClosesNextVideoEarly;
 
     internal static readonly HashSet<string> knownUnits = new HashSet<string>();
-    internal static readonly HashSet<string> loadedUnits = new HashSet<string>();
+    static readonly HashSet<string> loadedUnits = new HashSet<string>();
     internal static string banner;
     internal static bool bannerVisible;
     static string fullScreenAd;
@@ -192,8 +166,28 @@ public class MoPubManager : MonoBehaviour
         return Application.internetReachability == NetworkReachability.NotReachable ? "no connection" : null;
     }
 
-    internal static void PutOnScreen(string adUnitId, bool video)
+    internal static void Request(string adUnitId, Action<string> onLoaded, Action<string, string> onFailed)
     {
+        string error = RequestError(adUnitId);
+        if (error != null)
+        {
+            onFailed?.Invoke(adUnitId, error);
+            return;
+        }
+        loadedUnits.Add(adUnitId);
+        onLoaded?.Invoke(adUnitId);
+    }
+
+    /// <summary>
+    /// Puts a loaded full-screen ad on the screen until its time is up.
+    /// </summary>
+    internal static void Show(string adUnitId, bool video, Action<string> onShown, Action<string, string> onFailed)
+    {
+        if (!loadedUnits.Remove(adUnitId))
+        {
+            onFailed?.Invoke(adUnitId, "not loaded");
+            return;
+        }
         fullScreenAd = adUnitId;
         isVideo = video;
         closesEarly = video && ClosesNextVideoEarly;
@@ -201,6 +195,7 @@ public class MoPubManager : MonoBehaviour
         float seconds = video ? RewardedVideoSeconds : InterstitialSeconds;
         endsAt = Time.time + (closesEarly ? seconds / 2f : seconds);
         Console.WriteLine("MoPub: " + (video ? "rewarded video " : "interstitial ") + adUnitId + " on screen");
+        onShown?.Invoke(adUnitId);
     }
 
     /// <summary>

@@ -31,7 +31,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         LinuxPlayer,
-        LinuxEditor,
         Android,
         IPhonePlayer,
     }

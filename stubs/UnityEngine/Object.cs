@@ -32,11 +32,6 @@ namespace UnityEngine
             return !(x == y);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return o != null;
-        }
-
         public override bool Equals(object other)
         {
             return other is Object o ? this == o : other == null && destroyed;
@@ -343,11 +338,6 @@ namespace UnityEngine
             gameObject.WakeUp();
         }
 
-        public void SetParent(Transform parent, bool worldPositionStays)
-        {
-            SetParent(parent);
-        }
-
         internal void SetParentQuietly(Transform parent)
         {
             if (this.parent != null)
@@ -376,11 +366,7 @@ namespace UnityEngine
         public Vector3 anchoredPosition3D;
     }
 
-    public class Behaviour : Component
-    {
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool awoken;
         internal bool started;
@@ -430,11 +416,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -448,7 +430,7 @@ namespace UnityEngine
     /// A running coroutine: a stack of enumerators, so that a yielded IEnumerator runs to its end
     /// before the one that yielded it goes on.
     /// </summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal static readonly List<Coroutine> running = new List<Coroutine>();
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();

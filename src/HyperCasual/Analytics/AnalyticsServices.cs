@@ -7,18 +7,7 @@ namespace HyperCasual.Analytics
     {
         const string TenjinApiKey = "YOUR_TENJIN_API_KEY";
 
-        static AnalyticsServices instance;
-        public static AnalyticsServices Instance
-        {
-            get
-            {
-                if (instance == null)
-                {
-                    instance = new AnalyticsServices();
-                }
-                return instance;
-            }
-        }
+        public static AnalyticsServices Instance { get; } = new AnalyticsServices();
 
         AnalyticsServices()
         {

@@ -3,13 +3,11 @@ using System;
 namespace HyperCasual.Analytics
 {
     /// <summary>
-    /// パラメータなしのイベントキー。型引数つきの派生クラスがパラメータの型を決める。
+    /// イベントキーの共通部分。型引数の数がパラメータの数を決めるので、各キーは互いに派生しない。
     /// </summary>
-    public class EventKey : IEventKey
+    public abstract class EventKeyBase : IEventKey
     {
-        public EventKey(string eventName) : this(eventName, new Type[0], new string[0], 0) { }
-
-        protected EventKey(string eventName, Type[] parameterTypes, string[] parameterNames, int mainParamIndex)
+        protected EventKeyBase(string eventName, Type[] parameterTypes, string[] parameterNames, int mainParamIndex)
         {
             EventName = eventName;
             ParameterTypes = parameterTypes;
@@ -24,25 +22,33 @@ namespace HyperCasual.Analytics
         public int MainParamIndex { get; private set; }
     }
 
-    public class EventKey<T1> : EventKey
+    /// <summary>
+    /// パラメータなしのイベントキー
+    /// </summary>
+    public class EventKey : EventKeyBase
+    {
+        public EventKey(string eventName) : base(eventName, new Type[0], new string[0], 0) { }
+    }
+
+    public class EventKey<T1> : EventKeyBase
     {
         public EventKey(string eventName, string p1Name, int mainParamIndex = 0)
             : base(eventName, new[] { typeof(T1) }, new[] { p1Name }, mainParamIndex) { }
     }
 
-    public class EventKey<T1, T2> : EventKey
+    public class EventKey<T1, T2> : EventKeyBase
     {
         public EventKey(string eventName, string p1Name, string p2Name, int mainParamIndex = 0)
             : base(eventName, new[] { typeof(T1), typeof(T2) }, new[] { p1Name, p2Name }, mainParamIndex) { }
     }
 
-    public class EventKey<T1, T2, T3> : EventKey
+    public class EventKey<T1, T2, T3> : EventKeyBase
     {
         public EventKey(string eventName, string p1Name, string p2Name, string p3Name, int mainParamIndex = 0)
             : base(eventName, new[] { typeof(T1), typeof(T2), typeof(T3) }, new[] { p1Name, p2Name, p3Name }, mainParamIndex) { }
     }
 
-    public class EventKey<T1, T2, T3, T4> : EventKey
+    public class EventKey<T1, T2, T3, T4> : EventKeyBase
     {
         public EventKey(string eventName, string p1Name, string p2Name, string p3Name, string p4Name, int mainParamIndex = 0)
             : base(eventName, new[] { typeof(T1), typeof(T2), typeof(T3), typeof(T4) }, new[] { p1Name, p2Name, p3Name, p4Name }, mainParamIndex) { }
