@@ -96,6 +96,7 @@ public class SkinList : MonoBehaviour {
     private void OnFinishSnap(int idx) {
         currentGroupType = (GroupType)idx;
         tabDot.UpdateState(idx);
+        unlockRandomButton.UpdateState();
     }
 
     /// <summary>

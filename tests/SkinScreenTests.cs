@@ -80,6 +80,32 @@ namespace Tests
         }
 
         [Fact]
+        public void TheRandomButtonFollowsThePageSoEveryPageCanUnlock()
+        {
+            Start();
+            for (int i = 0; i < 2; i++)
+            {
+                this.scene.RandomButton.OnClick();
+                Host.Run(6f);
+            }
+            Assert.False(this.scene.RandomButton.gameObject.activeSelf);
+            Swipe(1);
+            Assert.True(this.scene.RandomButton.gameObject.activeSelf);
+            this.scene.RandomButton.OnClick();
+            Host.Run(6f);
+            Assert.Equal(1, this.scene.CarsOfPage().Count(c => c.IsUnlocked));
+            Swipe(0);
+            Assert.False(this.scene.RandomButton.gameObject.activeSelf);
+        }
+
+        void Swipe(int page)
+        {
+            this.scene.ScrollSnap.OnBeginDrag();
+            this.scene.ScrollSnap.OnDrag((this.scene.ScrollSnap.CurrentPage - page) * SkinScene.PageWidth);
+            this.scene.ScrollSnap.OnEndDrag();
+        }
+
+        [Fact]
         public void ANewColourPaidByAVideoIsUnlockedAfterTheSpin()
         {
             Start();
