@@ -38,7 +38,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ABannerIsShownAtTheGivenPositionThenHidden()
+        public void ABannerIsShownAtTheGivenPositionThenHiddenShownAgainAndDestroyed()
         {
             Start();
             bool shown = false;
@@ -50,6 +50,12 @@ namespace Tests
             Assert.Equal("YOUR_MOPUB_DEMO_BANNER_ID_ANDROID", MoPubManager.BannerOnScreen);
             Assert.Equal(MoPubBase.AdPosition.TopLeft, MoPubManager.BannerPosition);
             this.ads.HideBanner();
+            Assert.False(this.ads.IsBannerShown);
+            Assert.Null(MoPubManager.BannerOnScreen);
+            this.ads.ShowBanner();
+            Host.Step(0.02f);
+            Assert.Equal("YOUR_MOPUB_DEMO_BANNER_ID_ANDROID", MoPubManager.BannerOnScreen);
+            this.ads.DestroyBanner();
             Assert.False(this.ads.IsBannerShown);
             Assert.Null(MoPubManager.BannerOnScreen);
         }

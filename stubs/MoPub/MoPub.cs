@@ -1,9 +1,10 @@
 // Stand-in for the MoPub SDK: it does an ad network's work on this machine, with no network. Unit
 // ids become known through the Load...PluginsForAdUnits calls; a request for an empty or unknown
-// unit, or one made while the device is offline, fails, any other loads. A full-screen ad stays on
-// the screen for a few seconds of game time, stepped by MoPubManager's Update. It prints one line
-// for each ad it puts on the screen or takes off. RewardLabel, RewardAmount, TapAdOnScreen and
-// ClosesNextVideoEarly play the dashboard's and the device user's parts.
+// unit, or one made while the device is offline, fails, any other loads; a banner is answered on a
+// later frame, the other requests at once. A full-screen ad stays on the screen for a few seconds
+// of game time, stepped by MoPubManager's Update. It prints one line for each ad it puts on the
+// screen or takes off. RewardLabel, RewardAmount, TapAdOnScreen and ClosesNextVideoEarly play the
+// dashboard's and the device user's parts.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -56,19 +57,26 @@ public class MoPubAndroid : MoPubBase
         MoPubManager.knownUnits.UnionWith(adUnitIds);
     }
 
+    /// <summary>
+    /// The answer, loaded or failed, comes on a later frame from MoPubManager's Update.
+    /// </summary>
     public static void CreateBanner(string adUnitId, AdPosition position)
     {
-        string error = MoPubManager.RequestError(adUnitId);
-        if (error != null)
+        MoPubManager.bannerRequestFrame = Time.frameCount;
+        MoPubManager.bannerAnswer = () =>
         {
-            MoPubManager.OnAdFailedEvent?.Invoke(adUnitId, error);
-            return;
-        }
-        MoPubManager.banner = adUnitId;
-        MoPubManager.BannerPosition = position;
-        MoPubManager.bannerVisible = true;
-        Console.WriteLine("MoPub: banner " + adUnitId + " shown at " + position);
-        MoPubManager.OnAdLoadedEvent?.Invoke(adUnitId, MoPubManager.BannerHeight);
+            string error = MoPubManager.RequestError(adUnitId);
+            if (error != null)
+            {
+                MoPubManager.OnAdFailedEvent?.Invoke(adUnitId, error);
+                return;
+            }
+            MoPubManager.banner = adUnitId;
+            MoPubManager.BannerPosition = position;
+            MoPubManager.bannerVisible = true;
+            Console.WriteLine("MoPub: banner " + adUnitId + " shown at " + position);
+            MoPubManager.OnAdLoadedEvent?.Invoke(adUnitId, MoPubManager.BannerHeight);
+        };
     }
 
     public static void ShowBanner(string adUnitId, bool shouldShow)
@@ -124,6 +132,8 @@ public class MoPubManager : MonoBehaviour
     static readonly HashSet<string> loadedUnits = new HashSet<string>();
     internal static string banner;
     internal static bool bannerVisible;
+    internal static Action bannerAnswer;
+    internal static int bannerRequestFrame;
     static string fullScreenAd;
     static bool isVideo;
     static bool closesEarly;
@@ -218,6 +228,12 @@ public class MoPubManager : MonoBehaviour
 
     void Update()
     {
+        var answer = bannerAnswer;
+        if (answer != null && Time.frameCount > bannerRequestFrame)
+        {
+            bannerAnswer = null;
+            answer();
+        }
         if (fullScreenAd == null || Time.time < endsAt)
         {
             return;
@@ -253,6 +269,7 @@ public class MoPubManager : MonoBehaviour
         loadedUnits.Clear();
         banner = null;
         bannerVisible = false;
+        bannerAnswer = null;
         fullScreenAd = null;
         ClosesNextVideoEarly = false;
     }
