@@ -16,7 +16,7 @@ public class CarItem : MonoBehaviour {
 
     private string UnlockKey {
         get {
-            return "UnlockSkin_" + MySkinInfo.id;
+            return "UnlockSkin_" + (int)MyGroupType + "_" + MySkinInfo.id;
         }
     }
 

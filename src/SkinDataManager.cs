@@ -34,6 +34,7 @@ public class SkinData {
 public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> {
     [System.Serializable]
     public class SkinSaveData {
+        public GroupType groupType;
         public int skinId;
         public List<bool> unlockList;
 
@@ -44,10 +45,11 @@ public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> 
 
         /// <summary>
         /// Colour 0 always starts unlocked, and isUnlockAll unlocks every colour. colorCount must
-        /// be at least 1, or the write to index 0 throws. For example, (5, 3) gives [true, false,
-        /// false].
+        /// be at least 1, or the write to index 0 throws. For example, (Skin, 5, 3) gives [true,
+        /// false, false].
         /// </summary>
-        public SkinSaveData(int id, int colorCount, bool isUnlockAll = false) {
+        public SkinSaveData(GroupType type, int id, int colorCount, bool isUnlockAll = false) {
+            groupType = type;
             skinId = id;
             unlockList = new List<bool>();
             for (int i = 0; i < colorCount; ++i)
@@ -96,12 +98,12 @@ public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> 
             PlayerPrefs.SaveEncryptedObject(SkinKey, CurrentSkinData);
         }
 
-        CurrentSkinSaveData = PlayerPrefs.LoadEncryptedObject<SkinSaveData>("Skin_" + CurrentSkinData.skinId);
+        CurrentSkinSaveData = PlayerPrefs.LoadEncryptedObject<SkinSaveData>("Skin_" + (int)CurrentSkinData.groupType + "_" + CurrentSkinData.skinId);
         if (CurrentSkinSaveData == null) {
             // The saved skin id must still exist in its table, because a null info here throws.
             var info = GetCurrentSkinInfo();
-            CurrentSkinSaveData = new SkinSaveData(CurrentSkinData.skinId, info.skins.Count, IsDefaultUnlock(info.name));
-            PlayerPrefs.SaveEncryptedObject("Skin_" + CurrentSkinData.skinId, CurrentSkinSaveData);
+            CurrentSkinSaveData = new SkinSaveData(CurrentSkinData.groupType, CurrentSkinData.skinId, info.skins.Count, IsDefaultUnlock(info.name));
+            PlayerPrefs.SaveEncryptedObject("Skin_" + (int)CurrentSkinData.groupType + "_" + CurrentSkinData.skinId, CurrentSkinSaveData);
         }
     }
 
@@ -162,7 +164,7 @@ public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> 
     }
 
     public SkinSaveData LoadSkinSaveData(GroupType type, int skinId, string key, string skinName) {
-        var skinSaveData = PlayerPrefs.LoadEncryptedObject<SkinSaveData>("Skin_" + skinId);
+        var skinSaveData = PlayerPrefs.LoadEncryptedObject<SkinSaveData>("Skin_" + (int)type + "_" + skinId);
         if (skinSaveData == null) {
             // The table list is indexed by the enum value here, so its order must match GroupType.
             var info = skinTableList[((int)type)].GetInfo(skinId);
@@ -170,7 +172,7 @@ public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> 
                 return null;
             // The fresh record becomes current but is not saved; it is first written when a colour
             // is unlocked.
-            return CurrentSkinSaveData = new SkinSaveData(skinId, info.skins.Count, IsDefaultUnlock(skinName));
+            return CurrentSkinSaveData = new SkinSaveData(type, skinId, info.skins.Count, IsDefaultUnlock(skinName));
         }
         var skin = GetInfo(type, skinId);
         // Pads with locked flags when a skin has more colours than were saved. The list is never
@@ -179,19 +181,19 @@ public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> 
             int count = skin.skins.Count - skinSaveData.unlockList.Count;
             for (int i = 0; i < count; ++i)
                 skinSaveData.unlockList.Add(false);
-            PlayerPrefs.SaveEncryptedObject("Skin_" + skinId, skinSaveData);
+            PlayerPrefs.SaveEncryptedObject("Skin_" + (int)type + "_" + skinId, skinSaveData);
         }
         CurrentSkinSaveData = skinSaveData;
         return skinSaveData;
     }
 
     public SkinSaveData UnlockNewColor(GroupType type, int skinId, string skinName, int colorId = 0) {
-        var skinSaveData = PlayerPrefs.LoadEncryptedObject<SkinSaveData>("Skin_" + skinId);
+        var skinSaveData = PlayerPrefs.LoadEncryptedObject<SkinSaveData>("Skin_" + (int)type + "_" + skinId);
         if (skinSaveData == null) {
             var info = GetInfo(type, skinId);
             if (info == null)
                 return null;
-            skinSaveData = new SkinSaveData(skinId, info.skins.Count, IsDefaultUnlock(skinName));
+            skinSaveData = new SkinSaveData(type, skinId, info.skins.Count, IsDefaultUnlock(skinName));
         }
         // Grows the list until colorId is a valid index. For example, 3 flags and colorId 4 adds
         // 2.
@@ -204,7 +206,7 @@ public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> 
         if (skinSaveData.unlockList[colorId])
             return null;
         skinSaveData.unlockList[colorId] = true;
-        PlayerPrefs.SaveEncryptedObject("Skin_" + skinId, skinSaveData);
+        PlayerPrefs.SaveEncryptedObject("Skin_" + (int)type + "_" + skinId, skinSaveData);
         InGameItemLogger.Instance.GetSkin("NewColor_" + skinId + "_" + colorId);
         CurrentSkinSaveData = skinSaveData;
         return skinSaveData;

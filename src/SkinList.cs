@@ -63,8 +63,9 @@ public class SkinList : MonoBehaviour {
     }
 
     private bool UpdateCurrentSkin(CarItem item) {
-        // Selecting the skin already selected returns false and leaves the model as it is.
-        if (currentSelectItem != null && currentSelectItem.MySkinInfo.id == item.MySkinInfo.id)
+        // Selecting the skin already selected returns false and leaves the model as it is. An id
+        // can stand in another group too, so the group is compared as well.
+        if (currentSelectItem != null && currentSelectItem.MySkinInfo.id == item.MySkinInfo.id && currentSelectItem.MyGroupType == item.MyGroupType)
             return false;
         if (currentSelectItem != null)
             currentSelectItem.OnCancel();
@@ -152,7 +153,7 @@ public class SkinList : MonoBehaviour {
         SkinDataManager.SkinSaveData saveData = SkinDataManager.Instance.CurrentSkinSaveData;
         for (int i = 0; i < groupList.Count; ++i) {
             CarItem foundItem = groupList[i].GetCarItem(saveData.skinId);
-            if (foundItem != null) {
+            if (foundItem != null && foundItem.MyGroupType == saveData.groupType) {
                 OnSelect(foundItem);
             }
         }

@@ -23,7 +23,7 @@ namespace Tests
         {
             Assert.DoesNotContain("skinId", PlayerPrefs.GetString("Skin"));
             Assert.Equal(0, SavedPrefs.LoadEncryptedObject<SkinData>("Skin").skinId);
-            Assert.Equal(new[] { true, true, true }, SavedPrefs.LoadEncryptedObject<SkinDataManager.SkinSaveData>("Skin_0").unlockList);
+            Assert.Equal(new[] { true, true, true }, SavedPrefs.LoadEncryptedObject<SkinDataManager.SkinSaveData>("Skin_0_0").unlockList);
             Assert.Equal("DefaultCar", this.data.GetCurrentSkinInfo().name);
             Assert.True(this.data.IsUnlocked("UnlockSkin_0", "DefaultCar"));
             Assert.False(this.data.IsUnlocked("UnlockSkin_1", "Coupe"));
@@ -57,12 +57,12 @@ namespace Tests
         [Fact]
         public void LoadSkinSaveDataPadsAShortListAndMakesItCurrent()
         {
-            SavedPrefs.SaveEncryptedObject("Skin_2", new SkinDataManager.SkinSaveData { skinId = 2, unlockList = new List<bool> { true } });
+            SavedPrefs.SaveEncryptedObject("Skin_0_2", new SkinDataManager.SkinSaveData { skinId = 2, unlockList = new List<bool> { true } });
 
             var loaded = this.data.LoadSkinSaveData(GroupType.Skin, 2, "UnlockSkin_2", "Cabrio");
 
             Assert.Equal(new[] { true, false, false }, loaded.unlockList);
-            Assert.Equal(3, SavedPrefs.LoadEncryptedObject<SkinDataManager.SkinSaveData>("Skin_2").unlockList.Count);
+            Assert.Equal(3, SavedPrefs.LoadEncryptedObject<SkinDataManager.SkinSaveData>("Skin_0_2").unlockList.Count);
             Assert.Same(loaded, this.data.CurrentSkinSaveData);
             Assert.True(this.data.HasLookingColor());
         }

@@ -124,6 +124,32 @@ namespace Tests
         }
 
         [Fact]
+        public void ASkinIdInTwoGroupsStaysTwoCarsForSelectionColoursAndUnlocks()
+        {
+            this.scene = SkinScene.Load();
+            SkinDataManager.Instance.MySkinTableList[1].skinList[0].id = 1;
+            this.scene.Consent.Decide(true);
+            this.scene.StartGame();
+            this.scene.CarsOfPage()[1].OnClick();
+            this.scene.NewColorButton.OnClick();
+            Host.Run(4.5f);
+            Assert.Equal("Coupe Blue", SkinScene.CarUnder(this.scene.Model));
+
+            Swipe(1);
+            this.scene.CarsOfPage()[0].OnClick();
+            Host.Run(0.5f);
+            Assert.Equal("Racer Red", SkinScene.CarUnder(this.scene.Model));
+            Assert.Equal(new[] { true, false, false }, this.scene.ColorButtonList().Select(b => b.interactable));
+            for (int i = 0; i < 2; i++)
+            {
+                this.scene.RandomButton.OnClick();
+                Host.Run(6f);
+            }
+            Swipe(0);
+            Assert.Equal(new[] { true, false, false }, this.scene.CarsOfPage().Select(c => c.IsUnlocked));
+        }
+
+        [Fact]
         public void ADragSnapsToAPageWithinThePages()
         {
             Start();
