@@ -19,9 +19,8 @@ public class BannerArea : Dralavel.ImageParts
     float CalcBannerHeight()
     {
         float height = 145f;
-        // rate is density relative to 160 dpi. If Screen.dpi is below 80 or reports 0, rate rounds
-        // to 0 and the banner height becomes 0.
-        int rate = Mathf.RoundToInt((float)Screen.dpi / 160f);
+        // rate is density relative to 160 dpi, kept fractional. An unknown dpi (0) counts as 160.
+        float rate = (Screen.dpi > 0f ? Screen.dpi : 160f) / 160f;
         if (Screen.height <= 400 * rate)
         {
             height = 32 * rate;

@@ -165,8 +165,8 @@ namespace Tests
         [Theory]
         [InlineData(160f, 400, 32f)]
         [InlineData(160f, 1920, 90f)]
-        [InlineData(420f, 1920, 150f)]
-        [InlineData(60f, 1920, 0f)]
+        [InlineData(420f, 1920, 236.25f)]
+        [InlineData(0f, 1920, 90f)]
         public void TheBannerAreaHeightFollowsTheScreen(float dpi, int height, float expected)
         {
             Screen.dpi = dpi;

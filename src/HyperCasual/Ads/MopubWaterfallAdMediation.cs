@@ -245,12 +245,11 @@ namespace HyperCasual.Ads
 
         public override void DestroyBanner()
         {
+            // A banner still pending load is destroyed too, so it cannot show up later.
+            MoPubAndroid.DestroyBanner(BannerId);
             // 読み込み済みの場合のみ。
             if (IsBannerLoaded == true)
             {
-                // Destroying is skipped when nothing is loaded, so a banner still pending load is
-                // left with the SDK.
-                MoPubAndroid.DestroyBanner(BannerId);
                 IsBannerLoaded = false;
                 IsBannerShown = false;
             }
