@@ -373,7 +373,7 @@ namespace HyperCasual.Ads
         /// </summary>
         void SetDefaultConditions()
         {
-            SetConditionToShow(DefaultInterstitialAdKey, Conditions.DefaultConditionFactory.CreateDefaultConditionToShowInterstitalAds(), true);
+            SetConditionToShow(DefaultInterstitialAdKey, Conditions.DefaultConditionFactory.CreateDefaultConditionToShowInterstitialAds(), true);
         }
         /// <summary>
         /// Runs once. Handlers are subscribed before InitSdk, so any callback the SDK raises during
@@ -530,10 +530,10 @@ namespace HyperCasual.Ads
                 this.adMediation = this.UnexpectedAdIds;
             }
         }
-        class UnexpectedAdMediaiton : AdMediation
+        class UnexpectedAdMediation : AdMediation
         {
         }
-        readonly UnexpectedAdMediaiton UnexpectedAdIds = new UnexpectedAdMediaiton()
+        readonly UnexpectedAdMediation UnexpectedAdIds = new UnexpectedAdMediation()
         {
             BannerId = "unexpected",
             InterstitialId = "unexpected",
@@ -549,7 +549,7 @@ namespace HyperCasual.Ads
             this.adMediation.OnInterstitialShown += this.OnInterstitialShown;
             this.adMediation.OnInterstitialClicked += this.OnInterstitialClicked;
             this.adMediation.OnInterstitialHidden += this.OnInterstitialHidden;
-            this.adMediation.OnInterstitialFalied += this.OnInterstitialFailed;
+            this.adMediation.OnInterstitialFailed += this.OnInterstitialFailed;
 
             this.adMediation.OnRewardedAdLoaded += this.OnRewardedAdLoaded;
             this.adMediation.OnRewardedAdShown += this.OnRewardedAdShown;
@@ -849,7 +849,7 @@ namespace HyperCasual.Ads
 
 
 
-        #region Reward Venderos
+        #region Reward Based Video
         public bool IsRewardBasedVideoLoaded()
         {
             return this.adMediation != null && this.adMediation.IsRewardedAdLoaded;

@@ -145,7 +145,7 @@ namespace HyperCasual.Ads
         }
 
         // 外部(AdObject)からの通知
-        public event OnFailedHandler OnInterstitialFalied;
+        public event OnFailedHandler OnInterstitialFailed;
         /// <summary>
         /// Failure covers load errors and expiry alike; both leave the ad unloaded and not shown.
         /// </summary>
@@ -154,9 +154,9 @@ namespace HyperCasual.Ads
             IsInterstitialLoaded = false;
             IsInterstitialShown = false;
 
-            if (OnInterstitialFalied != null)
+            if (OnInterstitialFailed != null)
             {
-                OnInterstitialFalied(unitId, error);
+                OnInterstitialFailed(unitId, error);
             }
         }
 
@@ -217,8 +217,8 @@ namespace HyperCasual.Ads
         }
 
         // 外部(AdObject)からの通知
-        public delegate void OnReceivedRewaredHandler(string unitId, AdReward reward);
-        public event OnReceivedRewaredHandler OnRewardedAdReceivedReward;
+        public delegate void OnReceivedRewardHandler(string unitId, AdReward reward);
+        public event OnReceivedRewardHandler OnRewardedAdReceivedReward;
         /// <summary>
         /// A reward does not change any flag and may arrive before or after the hidden event,
         /// depending on the SDK.

@@ -9,7 +9,7 @@ namespace HyperCasual.Ads.Conditions
         /// </summary>
         public static readonly TimeSpan MinIntervalToShowInterstitialAds = TimeSpan.FromSeconds(30);
 
-        public static Condition CreateDefaultConditionToShowInterstitalAds()
+        public static Condition CreateDefaultConditionToShowInterstitialAds()
         {
             return new Condition(() => SettingsObject<AdManager>.Instance.GetTimeSpanFromLastInterstitial() >= MinIntervalToShowInterstitialAds);
         }
