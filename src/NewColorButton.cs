@@ -9,7 +9,7 @@ public class NewColorButton : Dralavel.ImageParts {
     private SkinList skinList;
 
     public void UpdateState(SkinDataManager.SkinSaveData saveData) {
-        if (SkinDataManager.Instance.HasLookingColor())
+        if (SkinDataManager.Instance.HasLockedColor())
             Activate();
         else
             Deactivate();

@@ -155,8 +155,7 @@ public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> 
     /// item. Default-unlocked skins count as already unlocked.
     /// </summary>
     public bool Unlock(string key, string skinName) {
-        bool unlocked = IsUnlocked(key, skinName);
-        if (unlocked)
+        if (IsUnlocked(key, skinName))
             return false;
         PlayerPrefs.SaveEncryptedBool(key, true);
         InGameItemLogger.Instance.GetSkin(key);
@@ -215,7 +214,7 @@ public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> 
     /// <summary>
     /// True while the current skin has at least one locked colour, and false for an empty list.
     /// </summary>
-    public bool HasLookingColor() {
+    public bool HasLockedColor() {
         var flagList = CurrentSkinSaveData.unlockList;
         for (int i = 0; i < flagList.Count; ++i) {
             if (!flagList[i])
@@ -225,9 +224,7 @@ public class SkinDataManager : Dralavel.SingletonMonoBehaviour<SkinDataManager> 
     }
 
     public bool IsUnlocked(string key, string skinName) {
-        bool defaultFlag = false;
-        if (IsDefaultUnlock(skinName))
-            defaultFlag = true;
+        bool defaultFlag = IsDefaultUnlock(skinName);
         // A saved flag always wins. The default-unlock name only affects the result when nothing
         // is saved under key.
         return PlayerPrefs.LoadEncryptedBool(key, defaultFlag);

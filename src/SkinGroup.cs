@@ -41,13 +41,13 @@ public class SkinGroup : MonoBehaviour {
         if (max == 0)
             yield break;
         // The upper bound is exclusive, so there are 18 to 20 flashes.
-        int frashCount = Random.Range(18, 21);
+        int flashCount = Random.Range(18, 21);
         yield return null;
 
         lockSkinList = lockSkinList.OrderBy(a => System.Guid.NewGuid()).ToList();
         CarItem prevItem = null;
         int idx = 0;
-        for (int i = 0; i < frashCount; ++i) {
+        for (int i = 0; i < flashCount; ++i) {
             if (prevItem != null) {
                 prevItem.OnCancel();
             }
@@ -61,7 +61,7 @@ public class SkinGroup : MonoBehaviour {
 
             // The wait grows from 4 to 9 frames per flash, slowing the flashing near the end. For
             // example, with 20 flashes, flash 10 (rate 0.5) waits 5 frames.
-            float rate = (float)i / frashCount;
+            float rate = (float)i / flashCount;
             if (rate < 0.4f) {
                 for (int j = 0; j < 4; ++j)
                     yield return null;
@@ -78,7 +78,7 @@ public class SkinGroup : MonoBehaviour {
         }
         prevItem.OnCancel();
         // The winner is the item after the last flash, in the current order.
-        idx = frashCount % max;
+        idx = flashCount % max;
         lockSkinList[idx].OnSelect();
         prevItem = lockSkinList[idx];
 

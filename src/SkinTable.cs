@@ -40,7 +40,6 @@ public class SkinTable : ScriptableObject
         if (info == null)
             return null;
         // A colorId past the end is clamped to the last colour, while a negative one throws.
-        var skin = info.skins[Mathf.Min(colorId, info.skins.Count - 1)];
-        return skin;
+        return info.skins[Mathf.Min(colorId, info.skins.Count - 1)];
     }
 }

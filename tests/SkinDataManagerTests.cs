@@ -64,7 +64,7 @@ namespace Tests
             Assert.Equal(new[] { true, false, false }, loaded.unlockList);
             Assert.Equal(3, SavedPrefs.LoadEncryptedObject<SkinDataManager.SkinSaveData>("Skin_0_2").unlockList.Count);
             Assert.Same(loaded, this.data.CurrentSkinSaveData);
-            Assert.True(this.data.HasLookingColor());
+            Assert.True(this.data.HasLockedColor());
         }
 
         [Fact]
@@ -78,7 +78,7 @@ namespace Tests
             Assert.Equal("NewColor_1_3", AnalyticsValue());
             this.data.UnlockNewColor(GroupType.Skin, 1, "Coupe", 1);
             this.data.UnlockNewColor(GroupType.Skin, 1, "Coupe", 2);
-            Assert.False(this.data.HasLookingColor());
+            Assert.False(this.data.HasLockedColor());
         }
 
         [Fact]
