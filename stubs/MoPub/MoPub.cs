@@ -1,10 +1,10 @@
 // Stand-in for the MoPub SDK: it does an ad network's work on this machine, with no network. Unit
 // ids become known through the Load...PluginsForAdUnits calls; a request for an empty or unknown
 // unit, or one made while the device is offline, fails, any other loads; a banner is answered on a
-// later frame (none once it is destroyed), the other requests at once. A full-screen ad stays on the screen for a few seconds
-// of game time, stepped by MoPubManager's Update. It prints one line for each ad it puts on the
-// screen or takes off. RewardLabel, RewardAmount, TapAdOnScreen and ClosesNextVideoEarly play the
-// dashboard's and the device user's parts.
+// later frame (none once it is destroyed), the other requests at once. A full-screen ad stays on
+// the screen for a few seconds of game time, stepped by MoPubManager's Update. It prints one line
+// for each ad it puts on the screen or takes off. RewardLabel, RewardAmount, TapAdOnScreen and
+// ClosesNextVideoEarly play the dashboard's and the device user's parts.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
